@@ -165,13 +165,15 @@ public class TouchActions : MonoBehaviour {
 
 					print(downLine);
 					// A result of (0,0,-1) from vectorIntersection means no crossing on that side.
+					// downLine is the left side, upLine the right, leftLine the top and rightLine the
+					// bottom; the side the drag leaves through is taken.
 					if (downLine != new Vector3 (0, 0, -1) && endPosCamera.x < beginPosCamera.x) {
 						endPos = Utils.roundToGrid (downLine, gridSize);
-					} else if (upLine != new Vector3 (0, 0, -1) && endPosCamera.y > beginPosCamera.y) {
+					} else if (upLine != new Vector3 (0, 0, -1) && endPosCamera.x > beginPosCamera.x) {
 						endPos = Utils.roundToGrid (upLine, gridSize);
-					} else if (rightLine != new Vector3 (0, 0, -1) && endPosCamera.x > beginPosCamera.x) {
+					} else if (rightLine != new Vector3 (0, 0, -1) && endPosCamera.y < beginPosCamera.y) {
 						endPos = Utils.roundToGrid (rightLine, gridSize);
-					} else if (leftLine != new Vector3 (0, 0, -1) && endPosCamera.y < beginPosCamera.y) {
+					} else if (leftLine != new Vector3 (0, 0, -1) && endPosCamera.y > beginPosCamera.y) {
 						endPos = Utils.roundToGrid (leftLine, gridSize);
 					} 
 					length = Vector3.Distance (touchPivotPos, endPos);
