@@ -43,8 +43,8 @@ public class Construction : MonoBehaviour {
 
 	void Update(){
 		// Joints that touch a rope are left out of the drift check because rope ends move freely
-		// along the rope's ConfigurableJoints. Only one pivot is checked each frame: the end pivot
-		// is tested only when the begin pivot is missing, has no body, or involves a rope.
+		// along the rope's ConfigurableJoints. The begin and end pivots are each checked every
+		// frame.
 		if (_beginPivot != null && _beginPivot.connectedBody != null && this.tag != "Rope" && _beginPivot.connectedBody.tag != "Rope") {
 			Vector3 pivotNConst=transform.TransformPoint (_beginPivot.anchor);
 			Vector3 pivotNConnConst=_beginPivot.connectedBody.transform.TransformPoint(_beginPivot.connectedAnchor);
@@ -61,7 +61,8 @@ public class Construction : MonoBehaviour {
 				// reads it.
 				this.OnJointBreak(0);
 			}
-		}else if(_endPivot != null && _endPivot.connectedBody != null && this.tag != "Rope" && _endPivot.connectedBody.tag != "Rope"){
+		}
+		if(_endPivot != null && _endPivot.connectedBody != null && this.tag != "Rope" && _endPivot.connectedBody.tag != "Rope"){
 			Vector3 pivotNConst=transform.TransformPoint (_endPivot.anchor);
 			Vector3 pivotNConnConst=_endPivot.connectedBody.transform.TransformPoint(_endPivot.connectedAnchor);
 			if(Vector3.Distance (pivotNConst,pivotNConnConst)>0.3f){
