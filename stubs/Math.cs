@@ -12,7 +12,6 @@ namespace UnityEngine
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
     public struct Vector3
@@ -86,8 +85,6 @@ namespace UnityEngine
         readonly float[] m; // row-major
 
         Matrix4x4(float[] m) { this.m = m; }
-
-        public float this[int row, int column] => m[row * 4 + column];
 
         public static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s)
         {
