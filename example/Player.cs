@@ -39,7 +39,7 @@ public class Player
                     case "drag": Drag(Number(w[1]), Number(w[2]), Number(w[3]), Number(w[4])); break;
                     case "tap": Drag(Number(w[1]), Number(w[2]), Number(w[1]), Number(w[2])); break;
                     case "pinch": Pinch(Number(w[1])); break;
-                    case "wait": for (int i = 0; i < Math.Round(Number(w[1]) / Time.deltaTime); i++) Engine.Frame(); break;
+                    case "wait": Wait(Number(w[1])); break;
                     case "touch": Touch(w[1], string.Join(" ", w.Skip(2))); break;
                     case "push": Push(w[1], Number(w[2]), Number(w[3])); break;
                     default: said.AppendLine("unknown action: " + action); break;
@@ -51,6 +51,11 @@ public class Player
             }
             Engine.Frame();
         }
+    }
+
+    static void Wait(float seconds)
+    {
+        for (long frames = (long)Math.Round(seconds / Time.deltaTime); frames > 0; frames--) Engine.Frame();
     }
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
