@@ -162,13 +162,13 @@ public class Player
             foreach (var slot in pool.constructions.Where(slot => slot.Value))
             {
                 Construction c = slot.Value.GetComponent<Construction>();
-                s.AppendLine($"piece {slot.Key}: {c.tag} {Ends(c)}{Joint("begin", c._beginPivot, pool)}{Joint("end", c._endPivot, pool)}");
+                s.AppendLine($"piece {slot.Key}: {c.tag} {Ends(c)}{Line(c)}{Joint("begin", c._beginPivot, pool)}{Joint("end", c._endPivot, pool)}");
             }
         Vehicle vehicle = Find<Vehicle>();
         if (vehicle)
         {
             AudioSource engine = vehicle.torsoRB.GetComponent<AudioSource>();
-            s.AppendLine($"vehicle: {Place(vehicle.transform.position)}, " + string.Join(", ", vehicle.wheels.Select(w => w.name + " " + Motor(w.GetComponent<HingeJoint>())))
+            s.AppendLine($"vehicle {vehicle.gameObject.name.Replace("(Clone)", "")}: {Place(vehicle.transform.position)}, " + string.Join(", ", vehicle.wheels.Select(w => w.name + " " + Motor(w.GetComponent<HingeJoint>())))
                 + ", engine " + (engine.isPlaying && !engine.mute ? "plays" : "silent"));
         }
         Camera main = Camera.main;
@@ -185,6 +185,15 @@ public class Player
     {
         if (c.tag == "Rope") return Place(c.transform.Find("BeginPivot").position) + "-" + Place(c.transform.Find("EndPivot").position);
         return Place(c.transform.position) + "-" + Place(c.transform.TransformPoint(new Vector3(c.length / Scenes.PixelsPerMeter, 0, 0)));
+    }
+
+    // The drawn line's point count, and its first, middle and last points.
+    static string Line(Construction c)
+    {
+        LineRenderer line = c.GetComponent<LineRenderer>();
+        if (!line || line.positionCount == 0) return "";
+        int last = line.positionCount - 1;
+        return $", line of {line.positionCount} points {Place(line.GetPosition(0))} {Place(line.GetPosition(last / 2))} {Place(line.GetPosition(last))}";
     }
 
     static string Joint(string end, HingeJoint joint, Pool pool)

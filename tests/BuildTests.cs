@@ -24,7 +24,7 @@ public class BuildTests
         var player = Level1();
         string screen = player.Screenshot();
         Assert.Contains("texts: Level text \"Level: 1\", Rails \"4\", Props \"2\", Ropes \"1\", Skips \"5\"\n", screen);
-        Assert.Contains("vehicle: (-6, 1), Front wheel brakes, Back wheel brakes, engine silent\n", screen);
+        Assert.Contains("vehicle Vehicle0: (-6, 1), Front wheel brakes, Back wheel brakes, engine silent\n", screen);
         Assert.Same(GameObject.Find("Torso").transform, Player.Find<SmoothFollow>().vehicle);
 
         player.Do("click Skip", "click Skip");
@@ -63,7 +63,7 @@ public class BuildTests
 
         player.Do("drag 0 -3 0 0", "click Prop", "drag 0 -3 3 0", "click Rope", "drag 3 0 3 -3");
         screen = player.Screenshot();
-        Assert.Contains("piece 1: Rail (0, -3)-(0, 0)\npiece 2: Prop (0, -3)-(3, 0)\npiece 3: Rope (3, 0)-(3, -3)\n", screen);
+        Assert.Contains("piece 1: Rail (0, -3)-(0, 0)\npiece 2: Prop (0, -3)-(3, 0)\npiece 3: Rope (3, 0)-(3, -3), line of 21 points (3, 0) (3, -1.5) (3, -3)\n", screen);
         Assert.Contains("Rails \"2\", Props \"1\", Ropes \"0\"", screen);
     }
 

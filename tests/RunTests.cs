@@ -19,7 +19,7 @@ public class RunTests
         Assert.Contains("piece 0: Prop (0, -3)-(0, 0), begin joined to the world (50), end joined to piece 1 (200)\n"
             + "piece 1: Rail (0, 0)-(2, 0), begin joined to piece 0 (200), end joined to piece 2 (100)\n"
             + "piece 2: Rail (2, 0)-(4, 0), begin joined to piece 1 (100)\n"
-            + "vehicle: (-6, 1), Front wheel drives, Back wheel runs free, engine plays\n", screen);
+            + "vehicle Vehicle0: (-6, 1), Front wheel drives, Back wheel runs free, engine plays\n", screen);
         Assert.Contains(", following\n", screen);
         Assert.Null(Piece(0).GetComponent<BoxCollider>());
         Assert.NotNull(Piece(1).GetComponent<BoxCollider>());
@@ -31,7 +31,7 @@ public class RunTests
         player.Do("push 2 0 -0.2", "push vehicle 2 0", "click Start");
         screen = player.Screenshot();
         Assert.Contains("piece 0: Prop (0, -3)-(0, 0)\npiece 1: Rail (0, 0)-(2, 0)\npiece 2: Rail (2, 0)-(4, 0)\n"
-            + "vehicle: (-6, 1), Front wheel brakes, Back wheel brakes, engine silent\n", screen);
+            + "vehicle Vehicle0: (-6, 1), Front wheel brakes, Back wheel brakes, engine silent\n", screen);
         Assert.DoesNotContain("following", screen);
         Assert.NotSame(firstVehicle, Player.Find<Vehicle>().gameObject);
         Assert.Empty(Piece(1).GetComponents<HingeJoint>());
@@ -77,14 +77,10 @@ public class RunTests
     public void RopeLineRunsThroughItsEndsAndMiddle()
     {
         var player = Level1("click Rope", "drag -3 0 -3 -3");
-        LineRenderer line = Piece(0).GetComponent<LineRenderer>();
-        Assert.Equal(21, line.positionCount);
-        Assert.True(line.GetPosition(0) == new Vector3(-3, 0, 0));
-        Assert.True(line.GetPosition(10) == new Vector3(-3, -1.5f, 0));
-        Assert.True(line.GetPosition(20) == new Vector3(-3, -3, 0));
+        Assert.Contains("piece 0: Rope (-3, 0)-(-3, -3), line of 21 points (-3, 0) (-3, -1.5) (-3, -3)\n", player.Screenshot());
 
         player.Do("push 0 1 0");
-        Assert.True(line.GetPosition(20) == new Vector3(-2, -3, 0));
+        Assert.Contains("piece 0: Rope (-2, 0)-(-2, -3), line of 21 points (-2, 0) (-2, -1.5) (-2, -3)\n", player.Screenshot());
     }
 
     [Fact]
