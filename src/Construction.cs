@@ -203,8 +203,8 @@ public class Construction : MonoBehaviour {
            
             ropePivotBegin.secondaryAxis = new Vector3(1,0,0);
             ropePivotBegin.axis = new Vector3(1,0,0);
-            ropePivotBegin.xMotion = ConfigurableJointMotion.Free;
-            ropePivotBegin.yMotion = ConfigurableJointMotion.Free;
+            ropePivotBegin.xMotion = ConfigurableJointMotion.Limited;
+            ropePivotBegin.yMotion = ConfigurableJointMotion.Limited;
             // Motion is held to the XY plane, and the joints can only spin about z, the same hinge
             // axis that every HingeJoint here uses.
             ropePivotBegin.zMotion = ConfigurableJointMotion.Locked;
@@ -213,8 +213,7 @@ public class Construction : MonoBehaviour {
             ropePivotBegin.angularZMotion = ConfigurableJointMotion.Free;
             SoftJointLimit j = ropePivotBegin.linearLimit;
             // Each side's linear limit is half the rope length, which lets the middle reach either
-            // end. The limit only applies if an axis is set to Limited; xMotion and yMotion here
-            // are Free.
+            // end. The limit applies to xMotion and yMotion, which are Limited.
             j.limit = this.length/2;
             ropePivotBegin.linearLimit = j;
 
@@ -226,8 +225,8 @@ public class Construction : MonoBehaviour {
 
             ropePivotEnd.secondaryAxis = new Vector3(1, 0, 0);
             ropePivotEnd.axis = new Vector3(1, 0, 0);
-            ropePivotEnd.xMotion = ConfigurableJointMotion.Free;
-            ropePivotEnd.yMotion = ConfigurableJointMotion.Free;
+            ropePivotEnd.xMotion = ConfigurableJointMotion.Limited;
+            ropePivotEnd.yMotion = ConfigurableJointMotion.Limited;
             ropePivotEnd.zMotion = ConfigurableJointMotion.Locked;
             ropePivotEnd.angularXMotion = ConfigurableJointMotion.Locked;
             ropePivotEnd.angularYMotion = ConfigurableJointMotion.Locked;

@@ -81,6 +81,12 @@ public class RunTests
 
         player.Do("push 0 1 0");
         Assert.Contains("piece 0: Rope (-2, 0)-(-2, -3), line of 21 points (-2, 0) (-2, -1.5) (-2, -3)\n", player.Screenshot());
+
+        // Started, the rope's middle is held within half the rope of each end.
+        player.Do("click Start");
+        ConfigurableJoint[] ties = Piece(0).transform.Find("Middle").GetComponents<ConfigurableJoint>();
+        Assert.Equal(2, ties.Length);
+        Assert.All(ties, tie => Assert.Equal((ConfigurableJointMotion.Limited, ConfigurableJointMotion.Limited, 1.5f), (tie.xMotion, tie.yMotion, tie.linearLimit.limit)));
     }
 
     [Fact]
