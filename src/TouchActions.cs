@@ -285,11 +285,13 @@ public class TouchActions : MonoBehaviour {
 			} else if (!globalVars.levelStart) {
 				if (hits.Length == 0) {
 					Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-					RaycastHit[] spheres = Physics.SphereCastAll (ray, 0.2f);
-					// Only the first sphere-cast hit is compared, and only when the gesture was
-					// not a pan, so a drag never removes a piece.
+					RaycastHit[] spheres = Physics.SphereCastAll (ray, removeRadius);
+					// The hits come in no set order, so the first hit that is a piece is the tapped
+					// one. It is removed only when the gesture was not a pan, so a drag never removes
+					// a piece.
+					int tapped = System.Array.FindIndex (spheres, s => pool.constructions.ContainsValue (s.transform.gameObject));
 					for (int i = 0; i < pool.constructionsCount; i++) {
-						if (spheres.Length > 0 && pool.constructions [i] == spheres [0].transform.gameObject && !moveCamera) {
+						if (tapped >= 0 && pool.constructions [i] == spheres [tapped].transform.gameObject && !moveCamera) {
 							if (pool.constructions [i].tag == "Rail") {
 								level.rails += 1;
 								level.railText.text = level.rails.ToString ();

@@ -98,6 +98,12 @@ public class BuildTests
         string screen = player.Screenshot();
         Assert.DoesNotContain("piece 0", screen);
         Assert.Contains("Rails \"4\"", screen);
+
+        // The finish's trigger lies under this tap as well.
+        player.Do("click Rail", "drag 3 0 6 0", "click Remove", "tap 5.8 0");
+        screen = player.Screenshot();
+        Assert.DoesNotContain("piece 1", screen);
+        Assert.Contains("Rails \"4\"", screen);
     }
 
     [Fact]
