@@ -33,13 +33,13 @@ public class Utils : MonoBehaviour {
 	public static Vector3 vectorIntersection(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4) {
 		if (p3.x == p4.x) {
 			float y = p1.y + (p2.y - p1.y) * (p3.x - p1.x) / (p2.x - p1.x);
-			if (y > Mathf.Max (p3.y, p4.y) || y < Mathf.Min (p3.y, p4.y) || y > Mathf.Max (p1.y, p2.y) || y < Mathf.Min (p1.y, p2.y)) {
+			if (y > Mathf.Max (p3.y, p4.y) || y < Mathf.Min (p3.y, p4.y) || p3.x > Mathf.Max (p1.x, p2.x) || p3.x < Mathf.Min (p1.x, p2.x)) {
 				return (new Vector3 (0, 0, -1));
 			}
 			return (new Vector3 (p3.x, y, 0));
 		} else {
 			float x = p1.x + (p2.x - p1.x) * (p3.y - p1.y) / (p2.y - p1.y);
-			if (x > Mathf.Max (p3.x, p4.x) || x < Mathf.Min (p3.x, p4.x) || x > Mathf.Max (p1.x, p2.x) || x < Mathf.Min (p1.x, p2.x)) {
+			if (x > Mathf.Max (p3.x, p4.x) || x < Mathf.Min (p3.x, p4.x) || p3.y > Mathf.Max (p1.y, p2.y) || p3.y < Mathf.Min (p1.y, p2.y)) {
 				return (new Vector3 (0, 0, -1));
 			}
 			return (new Vector3 (x, p3.y, 0));

@@ -21,6 +21,9 @@ public class UtilsTests
         Assert.Equal(none, Utils.vectorIntersection(new Vector3(-3, 0, 0), new Vector3(3, -1, 0), new Vector3(-6, -3, 0), new Vector3(-6, 3, 0)));
         // The lines cross at x = 15, beyond the side's end.
         Assert.Equal(none, Utils.vectorIntersection(new Vector3(-3, 0, 0), new Vector3(3, -1, 0), new Vector3(-6, -3, 0), new Vector3(0, -3, 0)));
+        // A level or upright segment whose line meets the side past the segment's end.
+        Assert.Equal(none, Utils.vectorIntersection(new Vector3(-3, 0, 0), new Vector3(1, 0, 0), new Vector3(-6, -3, 0), new Vector3(-6, 3, 0)));
+        Assert.Equal(none, Utils.vectorIntersection(new Vector3(0, -3, 0), new Vector3(0, 1, 0), new Vector3(-3, 3, 0), new Vector3(3, 3, 0)));
     }
 
     [Fact]
