@@ -29,7 +29,7 @@ public class Construction : MonoBehaviour {
 	public AudioClip[] breakPivotSound = new AudioClip[1];
 
 	void Awake () {
-		name = this.name;
+		name = base.name;
 		globalVars = GameObject.Find ("Scripts").GetComponent<GlobalVars> ();
 		pool= GameObject.Find ("Scripts").GetComponent<Pool> ();
 		beginPivot = transform.FindChild ("BeginPivot").gameObject;

@@ -154,7 +154,7 @@ public class TouchActions : MonoBehaviour {
 				// drag line crosses a square of half-side maxLength around the start pivot. For
 				// example, with maxLength 3 and start (0,0), dragging to (6,2) gives the crossing
 				// (3,1).
-				if (cOptions.maxLength < Vector2.Distance (new Vector2 (beginPos.x, 0), new Vector2 (endPos.x, 0)) || cOptions.maxLength < Vector2.Distance (new Vector2 (beginPos.y, 0), new Vector2 (endPos.y, 0))) {
+				if (cOptions.maxLength < Vector2.Distance (new Vector2 (touchPivotPos.x, 0), new Vector2 (endPos.x, 0)) || cOptions.maxLength < Vector2.Distance (new Vector2 (touchPivotPos.y, 0), new Vector2 (endPos.y, 0))) {
 					Vector3 beginPosCamera = Utils.roundToGrid (touchPivotPos, gridSize);
 					Vector3 endPosCamera = Utils.roundToGrid (endPos, gridSize);
 

@@ -92,6 +92,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        public new string name => gameObject.name;
         public string tag => gameObject.tag;
         public Rigidbody rigidbody => gameObject.rigidbody;
         public Camera camera => gameObject.camera;
