@@ -113,7 +113,7 @@ public class Level : MonoBehaviour {
 	public void spawnCar(){
 		// The prefab index comes from the saved "Vehicle" value; when unset, GetInt returns 0, so
 		// "Vehicle0" is loaded.
-		GameObject carPrefab = Instantiate(Resources.Load("Prefabs/Vehicles/Vehicle"+PlayerPrefs.GetInt("Vehicle").ToString(), typeof(GameObject)) as GameObject) as GameObject;
+		GameObject carPrefab = Instantiate(Resources.Load("Prefabs/Vehicles/Vehicle"+PlayerPrefs.GetInt("Vehicle").ToString(), typeof(GameObject))) as GameObject;
 		vehicle = carPrefab.GetComponent<Vehicle>();
 		carPrefab.transform.position = GameObject.FindGameObjectWithTag("Respawn").transform.position;
 		// The camera follows the "Torso" child, so each vehicle prefab needs one.

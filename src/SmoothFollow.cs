@@ -35,7 +35,7 @@ public class SmoothFollow : MonoBehaviour {
 			float cameraViewHeight = (GetComponent<tk2dCamera>().camera.orthographicSize) / GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter;
 			// The width scales the height by the screen aspect; the per-meter divisions cancel
 			// out.
-			float cameraViewWidth = (cameraViewHeight * ((float) Screen.width / GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter) / ((float) Screen.height / GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter));
+			float cameraViewWidth = (cameraViewHeight * (Screen.width / GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter) / (Screen.height / GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter));
 			
 			// Clamp bounds keep half the view, adjusted for zoom, inside the level edges; if the
 			// level is narrower than the view, min exceeds max.

@@ -32,16 +32,16 @@ public class TouchActions : MonoBehaviour {
 	public bool mouse = true;
 
 	void Awake () {
-		globalVars = GameObject.Find ("Scripts").GetComponent<GlobalVars> () as GlobalVars;
-		pool = GameObject.Find ("Scripts").GetComponent<Pool> () as Pool;
-		constructions = GameObject.Find ("Scripts").GetComponent<Constructions> () as Constructions;
+		globalVars = GameObject.Find ("Scripts").GetComponent<GlobalVars> ();
+		pool = GameObject.Find ("Scripts").GetComponent<Pool> ();
+		constructions = GameObject.Find ("Scripts").GetComponent<Constructions> ();
 		bigPivots = GameObject.FindGameObjectsWithTag ("BigPivot");
 	}
 
 	void Update () {
 		// Two or more touches switch to zoom mode; it is cleared only once all fingers lift, so
 		// lifting one finger mid-pinch does not resume panning.
-		if (Input.touches.Length >= System.Convert.ToInt32 (2)) {
+		if (Input.touches.Length >= 2) {
 			zoom = true;
 		} else if (Input.touches.Length == 0) {
 			zoom = false;
@@ -116,17 +116,17 @@ public class TouchActions : MonoBehaviour {
 		if (hits.Length == 0) {
 			mDowm = true;
 
-			if (Input.touches.Length != System.Convert.ToInt32 (2)) {
+			if (Input.touches.Length != 2) {
 				beginPos = GetComponent<tk2dCamera> ().camera.ScreenToWorldPoint (Input.mousePosition);
 				if (globalVars.buildType != "Remove") {
 					touchPivotPos = nearPivot (beginPos);
 
 					//если поблизости есть контрольная точка и можно строить констукцию данного типа - создаём её
 					if (touchPivotPos != new Vector3 (0, 0, -100) && constrsLimit > 0 && globalVars.levelStart == false) {
-						construction = (GameObject)Instantiate (Resources.Load ("Prefabs/Constructions/" + globalVars.buildType, typeof(GameObject)) as GameObject);
+						construction = (GameObject)Instantiate (Resources.Load ("Prefabs/Constructions/" + globalVars.buildType, typeof(GameObject)));
 						cOptions = construction.GetComponent<Construction> ();
 						//выставляем z-index в соответствии со слоем прокси
-						construction.transform.position = new Vector3 (touchPivotPos.x, touchPivotPos.y, System.Convert.ToSingle (cOptions.zLevel));
+						construction.transform.position = new Vector3 (touchPivotPos.x, touchPivotPos.y, cOptions.zLevel);
 
 						aimCamera.transform.position = new Vector3 (touchPivotPos.x, touchPivotPos.y, -10);
 						aimCamera.gameObject.SetActive (true);
@@ -209,7 +209,7 @@ public class TouchActions : MonoBehaviour {
 				boundsVector.y = Mathf.Clamp (boundsVector.y, bottomFlask, topFlask);
 				gameObject.transform.position = boundsVector;
 			} 
-		} else if (Input.touches.Length == System.Convert.ToInt32 (2) && cOptions == null) {
+		} else if (Input.touches.Length == 2 && cOptions == null) {
 			moveCamera = true;
 			Touch[] touches = Input.touches;
 			var prevTouchDeltaMag = (touches[1].position - touches[0].position).magnitude;

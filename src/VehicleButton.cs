@@ -10,8 +10,8 @@ public class VehicleButton : MonoBehaviour {
 	 
 	// Use this for initialization
 	void Start () {
-		b = GetComponent<tk2dUIItem> () as tk2dUIItem;
-		text = (tk2dTextMesh)transform.GetComponentInChildren<tk2dTextMesh> ();
+		b = GetComponent<tk2dUIItem> ();
+		text = transform.GetComponentInChildren<tk2dTextMesh> ();
 		print (text);
 		if (PlayerPrefs.HasKey ("Levels")) {
 			text.text = PlayerPrefs.GetInt ("Levels").ToString () + "/" + levelsPass.ToString();
