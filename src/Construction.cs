@@ -186,13 +186,10 @@ public class Construction : MonoBehaviour {
 	public void createPivots (int poolCount) {
         if (this.tag == "Rope")
         {
-            Rigidbody beginPivotRigidbody = beginPivot.GetComponent<Rigidbody>();
-
             // A rope is a middle body tied to two end bodies by ConfigurableJoints. The middle's
             // drag of 1 damps swinging.
             Rigidbody ropeChildRigidbody = transform.Find("Middle").gameObject.GetComponent<Rigidbody>();
             ropeChildRigidbody.drag = 1;
-            Rigidbody endPivotRigidbody = endPivot.GetComponent<Rigidbody>();
 
             ConfigurableJoint ropePivotBegin = transform.Find("Middle").gameObject.AddComponent<ConfigurableJoint>();
             ropePivotBegin.connectedBody = beginPivot.rigidbody;
@@ -238,7 +235,6 @@ public class Construction : MonoBehaviour {
         }
         else
         {
-            Rigidbody constRigidbody = this.gameObject.GetComponent<Rigidbody>();
             if (this.tag == "Prop")
             {
             }

@@ -27,7 +27,6 @@ public class Constructions : MonoBehaviour {
 	public void createColliders() {
 		props = GameObject.FindGameObjectsWithTag("Rail");
 		for (int i = 0; i < props.Length; i++) {
-			Construction constr = props[i].GetComponent<Construction>();
 			BoxCollider[] cArray = props[i].GetComponents<BoxCollider>();
 			HingeJoint[] hArray = props[i].GetComponents<HingeJoint>();
 			if (cArray.Length == 0 && hArray.Length == 1) {

@@ -24,20 +24,9 @@ public class DynamicBatcher : MonoBehaviour
         // Create batched sprite array
         batcher.batchedSprites = new tk2dBatchedSprite[3];
         
-		tk2dBatchedSprite bs = new tk2dBatchedSprite();
-		GameObject go1 = transform.Find("Middle").gameObject;
-		bs = FillBatchedSprite(go1, batcherWorldToLocal);
-		batcher.batchedSprites[0] = bs;
-		
-		tk2dBatchedSprite bsf = new tk2dBatchedSprite();
-		GameObject go1f = transform.Find("BeginPivot").gameObject;
-		bsf = FillBatchedSprite(go1f, batcherWorldToLocal);
-		batcher.batchedSprites[1] = bsf;
-		
-		tk2dBatchedSprite bsfg = new tk2dBatchedSprite();
-		GameObject go1fg = transform.Find("EndPivot").gameObject;
-		bsfg = FillBatchedSprite(go1fg, batcherWorldToLocal);
-		batcher.batchedSprites[2] = bsfg;
+		batcher.batchedSprites[0] = FillBatchedSprite(transform.Find("Middle").gameObject, batcherWorldToLocal);
+		batcher.batchedSprites[1] = FillBatchedSprite(transform.Find("BeginPivot").gameObject, batcherWorldToLocal);
+		batcher.batchedSprites[2] = FillBatchedSprite(transform.Find("EndPivot").gameObject, batcherWorldToLocal);
         
         batcher.Build();
         }

@@ -11,11 +11,10 @@ public class LevelButton : MonoBehaviour {
 	void Start () {
 		
 		levelButton = GetComponent<tk2dUIItem>();
-		int tempLevel = PlayerPrefs.GetInt("Levels");
 
 		// A level unlocks when it is at most one above the saved "Levels" value; level 1 is always
 		// open.
-		if (PlayerPrefs.HasKey("Levels") && tempLevel + 1 >= level || level == 1) {
+		if (PlayerPrefs.HasKey("Levels") && PlayerPrefs.GetInt("Levels") + 1 >= level || level == 1) {
 			levelButton.enabled = true;
 		} else {
 			levelButton.enabled = false;
