@@ -28,7 +28,7 @@ public class TouchActions : MonoBehaviour {
 	private GameObject construction;
 	private Construction cOptions;
 	private int touchCount;
-	private bool mDowm, zoom, moveCamera;
+	private bool mDown, zoom, moveCamera;
 	public bool mouse = true;
 
 	void Awake () {
@@ -60,14 +60,14 @@ public class TouchActions : MonoBehaviour {
 			}
 
 			touchDown ();
-		} else if (Input.GetMouseButtonUp (0) && mDowm) {
+		} else if (Input.GetMouseButtonUp (0) && mDown) {
 			Debug.Log ("mUp");
-			mDowm = false;
+			mDown = false;
 			touchUp ();
 		}
 
 
-		if (mDowm) 
+		if (mDown) 
 			touchMoved ();
 	}
 
@@ -114,7 +114,7 @@ public class TouchActions : MonoBehaviour {
 		// or pan.
 		RaycastHit[] hits = Physics.RaycastAll(CameraRay, 50, 1 << LayerMask.NameToLayer("GUI"));
 		if (hits.Length == 0) {
-			mDowm = true;
+			mDown = true;
 
 			if (Input.touches.Length != 2) {
 				beginPos = GetComponent<tk2dCamera> ().camera.ScreenToWorldPoint (Input.mousePosition);
@@ -155,26 +155,25 @@ public class TouchActions : MonoBehaviour {
 				// example, with maxLength 3 and start (0,0), dragging to (6,2) gives the crossing
 				// (3,1).
 				if (cOptions.maxLength < Vector2.Distance (new Vector2 (touchPivotPos.x, 0), new Vector2 (endPos.x, 0)) || cOptions.maxLength < Vector2.Distance (new Vector2 (touchPivotPos.y, 0), new Vector2 (endPos.y, 0))) {
-					Vector3 beginPosCamera = Utils.roundToGrid (touchPivotPos, gridSize);
-					Vector3 endPosCamera = Utils.roundToGrid (endPos, gridSize);
+					Vector3 gridBegin = Utils.roundToGrid (touchPivotPos, gridSize);
+					Vector3 gridEnd = Utils.roundToGrid (endPos, gridSize);
 
-					Vector3 downLine = Utils.vectorIntersection (beginPosCamera, endPosCamera, new Vector3 (beginPosCamera.x - cOptions.maxLength, beginPosCamera.y - cOptions.maxLength, 0), new Vector3 (beginPosCamera.x - cOptions.maxLength, beginPosCamera.y + cOptions.maxLength, 0));
-					Vector3 leftLine = Utils.vectorIntersection (beginPosCamera, endPosCamera, new Vector3 (beginPosCamera.x - cOptions.maxLength, beginPosCamera.y + cOptions.maxLength, 0), new Vector3 (beginPosCamera.x + cOptions.maxLength, beginPosCamera.y + cOptions.maxLength, 0));
-					Vector3 upLine = Utils.vectorIntersection (beginPosCamera, endPosCamera, new Vector3 (beginPosCamera.x + cOptions.maxLength, beginPosCamera.y + cOptions.maxLength, 0), new Vector3 (beginPosCamera.x + cOptions.maxLength, beginPosCamera.y - cOptions.maxLength, 0));
-					Vector3 rightLine = Utils.vectorIntersection (beginPosCamera, endPosCamera, new Vector3 (beginPosCamera.x - cOptions.maxLength, beginPosCamera.y - cOptions.maxLength, 0), new Vector3 (beginPosCamera.x + cOptions.maxLength, beginPosCamera.y - cOptions.maxLength, 0));
+					Vector3 leftSide = Utils.vectorIntersection (gridBegin, gridEnd, new Vector3 (gridBegin.x - cOptions.maxLength, gridBegin.y - cOptions.maxLength, 0), new Vector3 (gridBegin.x - cOptions.maxLength, gridBegin.y + cOptions.maxLength, 0));
+					Vector3 topSide = Utils.vectorIntersection (gridBegin, gridEnd, new Vector3 (gridBegin.x - cOptions.maxLength, gridBegin.y + cOptions.maxLength, 0), new Vector3 (gridBegin.x + cOptions.maxLength, gridBegin.y + cOptions.maxLength, 0));
+					Vector3 rightSide = Utils.vectorIntersection (gridBegin, gridEnd, new Vector3 (gridBegin.x + cOptions.maxLength, gridBegin.y + cOptions.maxLength, 0), new Vector3 (gridBegin.x + cOptions.maxLength, gridBegin.y - cOptions.maxLength, 0));
+					Vector3 bottomSide = Utils.vectorIntersection (gridBegin, gridEnd, new Vector3 (gridBegin.x - cOptions.maxLength, gridBegin.y - cOptions.maxLength, 0), new Vector3 (gridBegin.x + cOptions.maxLength, gridBegin.y - cOptions.maxLength, 0));
 
-					print(downLine);
+					print(leftSide);
 					// A result of (0,0,-1) from vectorIntersection means no crossing on that side.
-					// downLine is the left side, upLine the right, leftLine the top and rightLine the
-					// bottom; the side the drag leaves through is taken.
-					if (downLine != new Vector3 (0, 0, -1) && endPosCamera.x < beginPosCamera.x) {
-						endPos = Utils.roundToGrid (downLine, gridSize);
-					} else if (upLine != new Vector3 (0, 0, -1) && endPosCamera.x > beginPosCamera.x) {
-						endPos = Utils.roundToGrid (upLine, gridSize);
-					} else if (rightLine != new Vector3 (0, 0, -1) && endPosCamera.y < beginPosCamera.y) {
-						endPos = Utils.roundToGrid (rightLine, gridSize);
-					} else if (leftLine != new Vector3 (0, 0, -1) && endPosCamera.y > beginPosCamera.y) {
-						endPos = Utils.roundToGrid (leftLine, gridSize);
+					// The side the drag leaves through is taken.
+					if (leftSide != new Vector3 (0, 0, -1) && gridEnd.x < gridBegin.x) {
+						endPos = Utils.roundToGrid (leftSide, gridSize);
+					} else if (rightSide != new Vector3 (0, 0, -1) && gridEnd.x > gridBegin.x) {
+						endPos = Utils.roundToGrid (rightSide, gridSize);
+					} else if (bottomSide != new Vector3 (0, 0, -1) && gridEnd.y < gridBegin.y) {
+						endPos = Utils.roundToGrid (bottomSide, gridSize);
+					} else if (topSide != new Vector3 (0, 0, -1) && gridEnd.y > gridBegin.y) {
+						endPos = Utils.roundToGrid (topSide, gridSize);
 					} 
 					length = Vector3.Distance (touchPivotPos, endPos);
 
@@ -200,22 +199,22 @@ public class TouchActions : MonoBehaviour {
 				float cameraOrthographicSizeX = cameraOrthographicSize * (Screen.width / GetComponent<tk2dCamera> ().CameraSettings.orthographicPixelsPerMeter) / (Screen.height / GetComponent<tk2dCamera> ().CameraSettings.orthographicPixelsPerMeter);
 				// Clamp bounds keep the view edge inside the left/right/top/bottom markers.
 				// Dividing by ZoomFactor shrinks the margin as the camera zooms in.
-				float leftFlask = left.position.x + (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
-				float rightFlask = right.position.x - (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
-				float bottomFlask = bottom.position.y + (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
-				float topFlask = top.position.y - (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
+				float minX = left.position.x + (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
+				float maxX = right.position.x - (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
+				float minY = bottom.position.y + (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
+				float maxY = top.position.y - (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
 				Vector3 boundsVector = gameObject.transform.position;
-				boundsVector.x = Mathf.Clamp (boundsVector.x, leftFlask, rightFlask);
-				boundsVector.y = Mathf.Clamp (boundsVector.y, bottomFlask, topFlask);
+				boundsVector.x = Mathf.Clamp (boundsVector.x, minX, maxX);
+				boundsVector.y = Mathf.Clamp (boundsVector.y, minY, maxY);
 				gameObject.transform.position = boundsVector;
 			} 
 		} else if (Input.touches.Length == 2 && cOptions == null) {
 			moveCamera = true;
 			Touch[] touches = Input.touches;
-			var prevTouchDeltaMag = (touches[1].position - touches[0].position).magnitude;
-			var touchDeltaMag = (touches[1].position - touches[1].deltaPosition - (touches[0].position - touches[0].deltaPosition)).magnitude;
-			// A positive delta means the fingers moved closer together over this frame.
-			var deltaMagnitude = prevTouchDeltaMag - touchDeltaMag;
+			var touchDeltaMag = (touches[1].position - touches[0].position).magnitude;
+			var prevTouchDeltaMag = (touches[1].position - touches[1].deltaPosition - (touches[0].position - touches[0].deltaPosition)).magnitude;
+			// A positive delta means the fingers moved apart over this frame.
+			var deltaMagnitude = touchDeltaMag - prevTouchDeltaMag;
 
 			GetComponent<tk2dCamera> ().ZoomFactor += deltaMagnitude * stepPerSecond * Time.deltaTime/50;
 			// Bounds are clamped again after the zoom so that zooming out cannot reveal space
@@ -224,13 +223,13 @@ public class TouchActions : MonoBehaviour {
 
 			float cameraOrthographicSize = GetComponent<tk2dCamera> ().camera.orthographicSize / GetComponent<tk2dCamera> ().CameraSettings.orthographicPixelsPerMeter;
 			float cameraOrthographicSizeX = cameraOrthographicSize * (Screen.width / GetComponent<tk2dCamera> ().CameraSettings.orthographicPixelsPerMeter) / (Screen.height / GetComponent<tk2dCamera> ().CameraSettings.orthographicPixelsPerMeter);
-			float leftFlask = left.position.x + (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
-			float rightFlask = right.position.x - (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
-			float bottomFlask = bottom.position.y + (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
-			float topFlask = top.position.y - (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
+			float minX = left.position.x + (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
+			float maxX = right.position.x - (cameraOrthographicSizeX/(2f * GetComponent<tk2dCamera> ().ZoomFactor));
+			float minY = bottom.position.y + (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
+			float maxY = top.position.y - (cameraOrthographicSize/(2f*GetComponent<tk2dCamera> ().ZoomFactor));
 			Vector3 boundsVector = gameObject.transform.position;
-			boundsVector.x = Mathf.Clamp (boundsVector.x, leftFlask, rightFlask);
-			boundsVector.y = Mathf.Clamp (boundsVector.y, bottomFlask, topFlask);
+			boundsVector.x = Mathf.Clamp (boundsVector.x, minX, maxX);
+			boundsVector.y = Mathf.Clamp (boundsVector.y, minY, maxY);
 			gameObject.transform.position = boundsVector;
 		}
 	}
