@@ -46,13 +46,13 @@ public class Construction : MonoBehaviour {
 		// along the rope's ConfigurableJoints. The begin and end pivots are each checked every
 		// frame.
 		if (_beginPivot != null && _beginPivot.connectedBody != null && this.tag != "Rope" && _beginPivot.connectedBody.tag != "Rope") {
-			Vector3 pivotNConst=transform.TransformPoint (_beginPivot.anchor);
-			Vector3 pivotNConnConst=_beginPivot.connectedBody.transform.TransformPoint(_beginPivot.connectedAnchor);
+			Vector3 anchorPos=transform.TransformPoint (_beginPivot.anchor);
+			Vector3 connectedAnchorPos=_beginPivot.connectedBody.transform.TransformPoint(_beginPivot.connectedAnchor);
 			// Unity reports a broken joint through OnJointBreak, but a joint that drifts apart
 			// without passing breakForce is never reported. Here a beam joint whose two anchors
 			// are more than 0.3 world units apart is treated as broken. It is destroyed and the
 			// break sound is played by hand.
-			if(Vector3.Distance (pivotNConst,pivotNConnConst)>0.3f){
+			if(Vector3.Distance (anchorPos,connectedAnchorPos)>0.3f){
 				// DestroyObject on a component removes only the joint and keeps the piece. The
 				// removal is deferred, so _beginPivot still points to the joint until the end of
 				// the frame.
@@ -63,9 +63,9 @@ public class Construction : MonoBehaviour {
 			}
 		}
 		if(_endPivot != null && _endPivot.connectedBody != null && this.tag != "Rope" && _endPivot.connectedBody.tag != "Rope"){
-			Vector3 pivotNConst=transform.TransformPoint (_endPivot.anchor);
-			Vector3 pivotNConnConst=_endPivot.connectedBody.transform.TransformPoint(_endPivot.connectedAnchor);
-			if(Vector3.Distance (pivotNConst,pivotNConnConst)>0.3f){
+			Vector3 anchorPos=transform.TransformPoint (_endPivot.anchor);
+			Vector3 connectedAnchorPos=_endPivot.connectedBody.transform.TransformPoint(_endPivot.connectedAnchor);
+			if(Vector3.Distance (anchorPos,connectedAnchorPos)>0.3f){
 				DestroyObject(_endPivot);
 				this.OnJointBreak(0);
 			}
@@ -179,11 +179,11 @@ public class Construction : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Joins this piece to fixed pivots and to pooled pieces that share an end. poolCount is never
+	/// Joins this piece to fixed pivots and to pooled pieces that share an end. poolIndex is never
 	/// read. beginPivotPos and endPivotPos must already hold the world positions of the ends,
 	/// because every match uses exact float equality on x and y.
 	/// </summary>
-	public void createPivots (int poolCount) {
+	public void createPivots (int poolIndex) {
         if (this.tag == "Rope")
         {
             // A rope is a middle body tied to two end bodies by ConfigurableJoints. The middle's
@@ -208,11 +208,11 @@ public class Construction : MonoBehaviour {
             ropePivotBegin.angularXMotion = ConfigurableJointMotion.Locked;
             ropePivotBegin.angularYMotion = ConfigurableJointMotion.Locked;
             ropePivotBegin.angularZMotion = ConfigurableJointMotion.Free;
-            SoftJointLimit j = ropePivotBegin.linearLimit;
+            SoftJointLimit beginLimit = ropePivotBegin.linearLimit;
             // Each side's linear limit is half the rope length, which lets the middle reach either
             // end. The limit applies to xMotion and yMotion, which are Limited.
-            j.limit = this.length/2;
-            ropePivotBegin.linearLimit = j;
+            beginLimit.limit = this.length/2;
+            ropePivotBegin.linearLimit = beginLimit;
 
             ConfigurableJoint ropePivotEnd = transform.Find("Middle").gameObject.AddComponent<ConfigurableJoint>();
             ropePivotEnd.connectedBody = endPivot.rigidbody;
@@ -228,9 +228,9 @@ public class Construction : MonoBehaviour {
             ropePivotEnd.angularXMotion = ConfigurableJointMotion.Locked;
             ropePivotEnd.angularYMotion = ConfigurableJointMotion.Locked;
             ropePivotEnd.angularZMotion = ConfigurableJointMotion.Free;
-            SoftJointLimit j2 = ropePivotEnd.linearLimit;
-            j2.limit = this.length / 2;
-            ropePivotEnd.linearLimit = j2;
+            SoftJointLimit endLimit = ropePivotEnd.linearLimit;
+            endLimit.limit = this.length / 2;
+            ropePivotEnd.linearLimit = endLimit;
 
         }
         else
