@@ -25,12 +25,12 @@ public class Constructions : MonoBehaviour {
 	/// running this twice never adds a second one.
 	/// </summary>
 	public void createColliders() {
-		props = GameObject.FindGameObjectsWithTag("Rail");
-		for (int i = 0; i < props.Length; i++) {
-			BoxCollider[] cArray = props[i].GetComponents<BoxCollider>();
-			HingeJoint[] hArray = props[i].GetComponents<HingeJoint>();
+		rails = GameObject.FindGameObjectsWithTag("Rail");
+		for (int i = 0; i < rails.Length; i++) {
+			BoxCollider[] cArray = rails[i].GetComponents<BoxCollider>();
+			HingeJoint[] hArray = rails[i].GetComponents<HingeJoint>();
 			if (cArray.Length == 0 && hArray.Length == 1) {
-				createCollider(props[i], new Vector3(0, 0, 0), new Vector3(1, 1, 1));
+				createCollider(rails[i], new Vector3(0, 0, 0), new Vector3(1, 1, 1));
 			}
 		}
 	}

@@ -113,9 +113,9 @@ public class Level : MonoBehaviour {
 	public void spawnCar(){
 		// The prefab index comes from the saved "Vehicle" value; when unset, GetInt returns 0, so
 		// "Vehicle0" is loaded.
-		GameObject carPrefab = Instantiate(Resources.Load("Prefabs/Vehicles/Vehicle"+PlayerPrefs.GetInt("Vehicle").ToString(), typeof(GameObject))) as GameObject;
-		vehicle = carPrefab.GetComponent<Vehicle>();
-		carPrefab.transform.position = GameObject.FindGameObjectWithTag("Respawn").transform.position;
+		GameObject car = Instantiate(Resources.Load("Prefabs/Vehicles/Vehicle"+PlayerPrefs.GetInt("Vehicle").ToString(), typeof(GameObject))) as GameObject;
+		vehicle = car.GetComponent<Vehicle>();
+		car.transform.position = GameObject.FindGameObjectWithTag("Respawn").transform.position;
 		// The camera follows the "Torso" child, so each vehicle prefab needs one.
 		follow.vehicle = vehicle.transform.Find("Torso").transform;
 	}

@@ -5,12 +5,12 @@ public class Pool : MonoBehaviour {
 	
 	public int constructionsCount;
 	public Dictionary<int, GameObject> constructions = new Dictionary<int, GameObject>();
-	public Dictionary<int, Construction> cO = new Dictionary<int, Construction>();
+	public Dictionary<int, Construction> cOptions = new Dictionary<int, Construction>();
 	
 	public void addConstruction(GameObject gO){
-		// Both maps are keyed by their own Count, so after a removal the keys of cO and
+		// Both maps are keyed by their own Count, so after a removal the keys of cOptions and
 		// constructions still stay in step.
-		cO[cO.Count] = gO.GetComponent<Construction>();
+		cOptions[cOptions.Count] = gO.GetComponent<Construction>();
 		constructions[constructions.Count] = gO;
 		constructionsCount = constructions.Count;
 	}

@@ -15,12 +15,12 @@ public class Vehicle : MonoBehaviour {
 		torsoRB.centerOfMass = Vector3.zero;
 		for (int i = 0; i < wheels.Length; i++) {
 			if (wheels [i].tag == "Motor") {
-				HingeJoint motor = wheels [i].GetComponent<HingeJoint> ();
-				JointMotor motoro = motor.motor;
-				motoro.targetVelocity = velocity;
-				motoro.force = force;
-				motor.useMotor = true;
-				wheels [i].GetComponent<HingeJoint> ().motor = motoro;
+				HingeJoint hinge = wheels [i].GetComponent<HingeJoint> ();
+				JointMotor motor = hinge.motor;
+				motor.targetVelocity = velocity;
+				motor.force = force;
+				hinge.useMotor = true;
+				wheels [i].GetComponent<HingeJoint> ().motor = motor;
 			} else {
 				wheels [i].GetComponent<HingeJoint> ().useMotor = false;
 			}
@@ -42,11 +42,11 @@ public class Vehicle : MonoBehaviour {
 	public void breaks() {
 		for (int i = 0; i < wheels.Length; i++) {
 
-			HingeJoint motor = wheels [i].GetComponent<HingeJoint> ();
-			JointMotor motoro = motor.motor;
-			motoro.targetVelocity = 0;
-			motoro.force = 1;
-			wheels [i].GetComponent<HingeJoint> ().motor = motoro;
+			HingeJoint hinge = wheels [i].GetComponent<HingeJoint> ();
+			JointMotor motor = hinge.motor;
+			motor.targetVelocity = 0;
+			motor.force = 1;
+			wheels [i].GetComponent<HingeJoint> ().motor = motor;
 			wheels [i].GetComponent<HingeJoint> ().useMotor = true;
 		}
 		torsoRB.gameObject.GetComponent<AudioSource> ().Stop ();

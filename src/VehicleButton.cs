@@ -5,12 +5,12 @@ public class VehicleButton : MonoBehaviour {
 	public int vehicle;
 	public int levelsPass;
 	private int levels;
-	private tk2dUIItem b;
+	private tk2dUIItem button;
 	private tk2dTextMesh text;
 	 
 	// Use this for initialization
 	void Start () {
-		b = GetComponent<tk2dUIItem> ();
+		button = GetComponent<tk2dUIItem> ();
 		text = transform.GetComponentInChildren<tk2dTextMesh> ();
 		print (text);
 		if (PlayerPrefs.HasKey ("Levels")) {
@@ -28,15 +28,15 @@ public class VehicleButton : MonoBehaviour {
 		}
 		
 		if (levels >= levelsPass) {
-			b.enabled = true;
+			button.enabled = true;
 			// Once the vehicle is unlocked the progress label is removed; locked buttons stay
 			// greyed out and disabled.
 			Object.DestroyObject(text);
 		} else {
-			b.enabled = false;
+			button.enabled = false;
 		}
 
-		if (!b.enabled) {
+		if (!button.enabled) {
 			transform.GetComponentInChildren<tk2dSlicedSprite>().color = new Color(154f / 255f, 154f / 255f, 154f / 255f, 0.4f);
 		}
 	}
