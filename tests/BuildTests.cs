@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6 to 10: level start, build mode buttons, building by drag, removing, pan and zoom.
+// Level start, build mode buttons, building by drag, removing, pan and zoom.
 public class BuildTests
 {
     // A new run that picks level 1 and vehicle 0, then does the actions given; the screen

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 5: menus, level and vehicle choice, options and sound, the FPS counter.
+// Menus, level and vehicle choice, options and sound, the FPS counter.
 public class MenuTests
 {
     // Loads the scene again, as coming back to it would.

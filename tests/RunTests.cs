@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static BuildTests;
 
-// Jobs 11 to 17: running the level, joints, camera follow, ropes, finish, next and skip, the
+// Running the level, joints, camera follow, ropes, finish, next and skip, the
 // in-game menus, and Constructions.createColliders.
 public class RunTests
 {
