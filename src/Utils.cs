@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class Utils : MonoBehaviour {
 	//округление точки до сетки
-	public static float roundToGrid(float i, float gridSize) {
+	public static float roundToGrid(float value, float gridSize) {
 		// With gridSize 1, 2.5 rounds to 2, because Mathf.Round rounds halves to the even number.
-		return (Mathf.Round(i / gridSize) * gridSize);
+		return (Mathf.Round(value / gridSize) * gridSize);
 	}
 
 	public static Vector3 roundToGrid(Vector3 v, float gridSize) {
